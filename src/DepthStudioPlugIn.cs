@@ -11,6 +11,8 @@ namespace DepthStudio
 
         public DepthStudioPlugIn()
         {
+            // Set in the constructor, so Instance stays null until the host constructs the
+            // plug-in.
             Instance = this;
         }
 

@@ -1,0 +1,16 @@
+// Stand-in for Rhino's PythonScript: runs the script with IronPython, so a script that needs
+// Rhino's own modules only runs in Rhino. A Python error is thrown to the caller.
+using IronPython.Hosting;
+using Microsoft.Scripting.Hosting;
+
+namespace Rhino.Runtime
+{
+    public class PythonScript
+    {
+        private readonly ScriptEngine engine = Python.CreateEngine();
+
+        public static PythonScript Create() => new PythonScript();
+
+        public void ExecuteFile(string path) => engine.ExecuteFile(path);
+    }
+}

@@ -81,8 +81,7 @@ namespace DepthStudio
                     return Result.Failure;
                 }
 
-                py.ExecuteFile(script);
-                return Result.Success;
+                return py.ExecuteFile(script) ? Result.Success : Result.Failure;
             }
             catch (Exception ex)
             {

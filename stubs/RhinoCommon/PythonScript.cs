@@ -1,5 +1,5 @@
 // Stand-in for Rhino's PythonScript: runs the script with IronPython, so a script that needs
-// Rhino's own modules only runs in Rhino. A Python error is thrown to the caller.
+// Rhino's own modules only runs in Rhino. A Python error is printed and ExecuteFile returns false.
 using IronPython.Hosting;
 using Microsoft.Scripting.Hosting;
 
@@ -11,6 +11,18 @@ namespace Rhino.Runtime
 
         public static PythonScript Create() => new PythonScript();
 
-        public void ExecuteFile(string path) => engine.ExecuteFile(path);
+        public bool ExecuteFile(string path)
+        {
+            try
+            {
+                engine.ExecuteFile(path);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                RhinoApp.WriteLine(ex.Message);
+                return false;
+            }
+        }
     }
 }

@@ -139,7 +139,7 @@ namespace DepthStudio.Tests
             try
             {
                 Assert.Equal(Result.Failure, RunDepthStudio(out output));
-                Assert.Contains("DepthStudio error: broken script", output);
+                Assert.Contains("broken script", output);
             }
             finally
             {

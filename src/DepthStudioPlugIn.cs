@@ -24,8 +24,7 @@ namespace DepthStudio
                 {
                     // Location is the folder of this plug-in assembly, where the script and RUI
                     // files are looked up.
-                    string? dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                    return dir ?? "";
+                    return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? "";
                 }
                 catch
                 {
@@ -87,8 +86,7 @@ namespace DepthStudio
             try
             {
                 // Skipping a file that is already open avoids loading the same toolbar twice.
-                var existing = files.FindByPath(chosen);
-                if (existing != null)
+                if (files.FindByPath(chosen) != null)
                 {
                     Rhino.RhinoApp.WriteLine("DepthStudio: toolbar already loaded.");
                     return;
@@ -100,8 +98,7 @@ namespace DepthStudio
             }
 
             // A null result is only reported; the plug-in stays loaded without its toolbar.
-            var open = files.Open(chosen);
-            if (open != null)
+            if (files.Open(chosen) != null)
             {
                 Rhino.RhinoApp.WriteLine("DepthStudio: toolbar loaded via RhinoCommon API.");
             }

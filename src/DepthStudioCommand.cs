@@ -53,8 +53,7 @@ namespace DepthStudio
         {
             try
             {
-                var plugin = DepthStudioPlugIn.Instance;
-                string dir = plugin.InstallDirectory;
+                string dir = DepthStudioPlugIn.Instance.InstallDirectory;
 
                 // L'utente non deve mai digitare _RunPythonScript: apriamo noi lo script.
                 string script = FindPythonScript(dir);
